@@ -1,6 +1,5 @@
 using Server.Configuration;
 using Server.General.Logger;
-using Server.Models;
 using Server.Network.Server;
 using Server.Views;
 using System;

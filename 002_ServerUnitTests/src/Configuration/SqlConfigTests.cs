@@ -1,7 +1,9 @@
+using Autofac;
 using Autofac.Extras.Moq;
 using Microsoft.VisualStudio.TestTools.UnitTesting;
 using Newtonsoft.Json;
 using Server.Configuration;
+using System.IO;
 
 namespace Server.UnitTests.Configuration
 {
@@ -35,6 +37,19 @@ namespace Server.UnitTests.Configuration
             sqlConfigMock.LoadConnectionString(json);
 
             Assert.AreEqual(connectionString, expectedResult);
+        }
+
+        [TestMethod]
+        public void LoadConnectionString_ReadJsonFile_GetConnectionString()
+        {
+            string path = Path.GetTempFileName();
+            File.WriteAllText(path, "{ \"ConnectionString\": \"Data Source = test\" }");
+
+            var sqlConfig = ContainerConfig.Configure().Resolve<ISqlConfig>();
+            sqlConfig.LoadConnectionString(path);
+            File.Delete(path);
+
+            Assert.AreEqual("Data Source = test", sqlConfig.ConnectionString);
         }
     }
 }

@@ -3,7 +3,6 @@ using Server.Configuration;
 using Server.General.Logger;
 using Server.General.Player;
 using Server.Network.Client;
-using Server.Network.Message;
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -1,0 +1,9 @@
+namespace Server.Configuration
+{
+	public interface ISqlConfig
+	{
+		string ConnectionString { get; }
+
+		void LoadConnectionString(string path);
+	}
+}

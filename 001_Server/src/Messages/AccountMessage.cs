@@ -1,0 +1,8 @@
+namespace Server.Messages
+{
+	public class AccountMessage : IMessage
+	{
+		public Module Module { get; set; } = Module.Account;
+		public string Data { get; set; } = null;
+	}
+}

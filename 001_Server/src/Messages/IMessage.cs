@@ -1,0 +1,7 @@
+namespace Server.Messages
+{
+	public interface IMessage
+	{
+		Module Module { get; }
+	}
+}

@@ -1,0 +1,7 @@
+namespace Server.Startup
+{
+	public interface IServerStartup
+	{
+		void Run();
+	}
+}
