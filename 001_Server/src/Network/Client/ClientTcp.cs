@@ -58,9 +58,9 @@ namespace Server.Network.Client
 			stream = socket.GetStream();
 			readBuff = new byte[bufferSize];
 
-			// Reads up to ReceiveBufferSize, which is 4096 and matches readBuff, so the buffer is
-			// not overrun.
-			stream.BeginRead(readBuff, 0, socket.ReceiveBufferSize, ReceiveDataCallback, null);
+			// Reads up to bufferSize, the length of readBuff; ReceiveBufferSize may report more
+			// than was set (Linux doubles it).
+			stream.BeginRead(readBuff, 0, bufferSize, ReceiveDataCallback, null);
 			logger.Log("Client is connected.");
 		}
 
@@ -85,7 +85,7 @@ namespace Server.Network.Client
 				// in one read is not reassembled.
 				HandleData(data);
 
-				stream.BeginRead(readBuff, 0, socket.ReceiveBufferSize, ReceiveDataCallback, null);
+				stream.BeginRead(readBuff, 0, bufferSize, ReceiveDataCallback, null);
 			}
 			catch(Exception e)
 			{
