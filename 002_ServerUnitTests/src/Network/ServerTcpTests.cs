@@ -9,7 +9,6 @@ using System.Collections.Generic;
 using System.IO;
 using System.Net;
 using System.Net.Sockets;
-using System.Text.RegularExpressions;
 using System.Threading;
 
 namespace Server.UnitTests.Network
@@ -83,7 +82,7 @@ namespace Server.UnitTests.Network
             // Not a whole AES block, so Decrypt throws; the message before it is handled by then.
             stream.Write(new byte[] { 1, 2, 3, 4, 5 });
             Assert.IsTrue(SpinWait.SpinUntil(() => ReadLog("127.0.0.3").Contains("Encryptor.Decrypt"), timeout));
-            StringAssert.DoesNotMatch(ReadLog("127.0.0.3"), new Regex("Something went wrong"));
+            Assert.IsFalse(ReadLog("127.0.0.3").Contains("Something went wrong"));
 
             // Still reading: a type that is not an IMessage is refused.
             stream.Write(Encryptor.Encrypt("System.String|||<string>From client.</string>"));
