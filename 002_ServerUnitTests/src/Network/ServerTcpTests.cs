@@ -112,6 +112,13 @@ namespace Server.UnitTests.Network
             client.Close();
 
             Assert.IsTrue(SpinWait.SpinUntil(() => !ServerTcp.Players.ContainsKey("127.0.0.5"), timeout));
+
+            // Closed before the server starts reading: the disconnect is seen inside Start.
+            var early = new TcpClient(new IPEndPoint(IPAddress.Parse("127.0.0.6"), 0));
+            early.Connect(IPAddress.Loopback, 5555);
+            early.Close();
+            Assert.IsTrue(SpinWait.SpinUntil(() => ReadLog("").Contains("Player from ip 127.0.0.6 is disconnected."), timeout));
+            Assert.IsFalse(ServerTcp.Players.ContainsKey("127.0.0.6"));
         }
     }
 }

@@ -50,12 +50,15 @@ namespace Server.Network.Server
 				player.InitPlayer(socketClient);
 
 				// Keyed by IP only, so a second connection from the same address throws
-				// ArgumentException here and is rejected.
-				Players.Add(player.Client.Ip, player);
-				Players[player.Client.Ip].Client.Start();
-				// The handler is attached after Start, so a disconnect during startup would not
-				// reach it.
-				Players[player.Client.Ip].Client.OnClientDisconnected += Client_OnClientDisconnected;
+				// ArgumentException here and is rejected. The lock keeps the connect and disconnect
+				// callbacks, which run on pool threads, from changing Players at once.
+				lock (Players)
+				{
+					Players.Add(player.Client.Ip, player);
+					// The handler is attached before Start, so a disconnect during startup reaches it.
+					Players[player.Client.Ip].Client.OnClientDisconnected += Client_OnClientDisconnected;
+					Players[player.Client.Ip].Client.Start();
+				}
 
 				logger.Log(String.Format("Player has connected from {0} on port {1}.", player.Client.Ip, player.Client.Port));
 			}
@@ -68,13 +71,17 @@ namespace Server.Network.Server
 			{
 				logger.Log("There is already a client connected from this machine.");
 				logger.LogException(e);
+				socketClient.Close();
 			}
 		}
 
 		private void Client_OnClientDisconnected(object sender, OnClientDisconnectedEventArgs e)
 		{
 			// Removing a missing key returns false without throwing.
-			Players.Remove(e.Ip);
+			lock (Players)
+			{
+				Players.Remove(e.Ip);
+			}
 			logger.Log("Player from ip " + e.Ip + " is disconnected.");
 		}
 
