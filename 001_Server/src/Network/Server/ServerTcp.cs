@@ -30,14 +30,14 @@ namespace Server.Network.Server
 			socket = new TcpListener(IPAddress.Any, 5555);
 			socket.Start();
 
-			socket.BeginAcceptTcpClient(ClientConnectCallbabck, null);
+			socket.BeginAcceptTcpClient(ClientConnectCallback, null);
 		}
 
-		private void ClientConnectCallbabck(IAsyncResult ar) 
+		private void ClientConnectCallback(IAsyncResult ar) 
         {
 			var socketClient = socket.EndAcceptTcpClient(ar);
 			// Re-arms accept at once so further clients are taken while this one is set up.
-			socket.BeginAcceptTcpClient(ClientConnectCallbabck, null);
+			socket.BeginAcceptTcpClient(ClientConnectCallback, null);
 
 			socketClient.NoDelay = false;
 
